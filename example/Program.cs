@@ -1,6 +1,5 @@
-// The engine's part for the sample scene: it builds the scene, runs it at 60 frames a second with the
-// mouse events read from standard input and prints the camera and the letter each second.
-// Arguments: the sample script, the seconds to run, the seconds of the tone.
+// The engine's part for the sample scene: it builds it and runs it at 60 frames a second with the mouse
+// events read from standard input. Arguments: the sample script, the seconds to run and of the tone.
 using System;
 using System.IO;
 using System.Linq;
@@ -25,8 +24,11 @@ public class Scene {
 		camera.AddComponent<quabeTixCapture>();
 		var speaker = new GameObject();
 		int rate = AudioSettings.outputSampleRate;
-		speaker.AddComponent<AudioSource>().clip = Enumerable.Range(0, (int)(tone * rate)).Select(i => 0.5f * MathF.Sin(2 * MathF.PI * 440 * i / rate)).ToArray();
+		var source = speaker.AddComponent<AudioSource>();
+		source.clip = Enumerable.Range(0, (int)(tone * rate)).Select(i => 0.5f * MathF.Sin(2 * MathF.PI * 440 * i / rate)).ToArray();
 		sample = (MonoBehaviour)speaker.AddComponent(Type.GetType(sampleName));
+		// SampleScript1 plays nothing: its scene plays the clip on awake.
+		if (sample is SampleScript1) source.Play();
 	}
 
 	public void Run (float seconds, TextReader events) {

@@ -4,7 +4,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// One class, so that no two tests share the engine's static state at once.
+// One class: the engine's state is static.
 public class SceneTests {
 	string desktop = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "Desktop")).FullName;
 

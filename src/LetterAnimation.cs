@@ -7,7 +7,7 @@ public class LetterAnimation : MonoBehaviour {
 	bool illum = false;
 	// Use this for initialization
 	public virtual void Start () {
-		myMR = (MeshRenderer)gameObject.GetComponent(typeof(MeshRenderer));
+		myMR = GetComponent<MeshRenderer>();
 		origcolor = myMR.materials[0].color;
 	}
 	

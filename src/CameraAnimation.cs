@@ -16,12 +16,8 @@ public class CameraAnimation : MonoBehaviour {
 	//値のストア変数
 	private float prevx = 0.0f;
 	private float prevy = 0.0f;
-	/// <summary>
-	/// Boxed as object and compared with object.Equals, so they count as equal only when the boxed
-	/// floats match exactly.
-	/// </summary>
-	private object prevd = null;
-	private object prevf = null;
+	private float prevd = 0.0f;
+	private float prevf = 0.0f;
 	[System.NonSerializedAttribute]
 	public static bool animating;   
 
@@ -51,7 +47,7 @@ public class CameraAnimation : MonoBehaviour {
 		fixedistance += -(Input.GetAxis("Mouse ScrollWheel")*0.4f) * Mathf.Abs(fixedistance);
 
 		//値が変更されたとき
-		if (!object.Equals(fixedistance, prevf) || !object.Equals(realdistance, prevd) || x!=prevx || y!=prevy){
+		if (fixedistance!=prevf || realdistance!=prevd || x!=prevx || y!=prevy){
 			//値のクランプ
 			y = ClampAngle(y, -60, 60);
 			x = ClampAngle(x, -60, 60);
